@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using HYRevitCode.ElementFilterUtility;
 using HYRevitCode.XYZUtility;
-using HongYe.Revit;
+using WelviVio.Revit;
 using HYCodeBase.Math;
 
 namespace Assist
