@@ -69,7 +69,7 @@ namespace Assist
                 }
                 else
                 {
-                    paramAgree1 = vector1.AngleOnPlaneTo(vector2, XYZ.BasisZ);
+                    paramAgree1 = vector2.AngleOnPlaneTo(vector1, XYZ.BasisZ);
                 }
 
                 if (Math.Abs(paramAgree1 - 2 * Math.PI) < precision)
@@ -112,8 +112,8 @@ namespace Assist
                 }
                 else
                 {
-                    paramAgree1 = vector1.AngleOnPlaneTo(vector2, XYZ.BasisZ);
-                    paramAgree2 = vector3.AngleOnPlaneTo(vector2, XYZ.BasisZ);
+                    paramAgree1 = vector2.AngleOnPlaneTo(vector1, XYZ.BasisZ);
+                    paramAgree2 = vector2.AngleOnPlaneTo(vector3, XYZ.BasisZ);
                 }
 
                 if (Math.Abs(paramAgree1 - 2 * Math.PI) < precision)
