@@ -105,7 +105,7 @@ namespace Assist
         public static bool SetStartPt(Wall wall, XYZ pt)
         {
             Location location = wall.Location;
-
+            (location as LocationCurve).Curve = RevitExtension.HYLineEx.HYGetBound(pt, GetEndPt(wall));
             return true;
         }
 

@@ -29,7 +29,7 @@ public class GeometryTests
 
     static Arc QuarterCw() => Arc.Create(P(1, 0), P(0, -1), P(C45, -C45));
 
-    static Arc ArcOf(double startDegrees, double endDegrees, double radius = 1, XYZ center = null)
+    internal static Arc ArcOf(double startDegrees, double endDegrees, double radius = 1, XYZ center = null)
     {
         center = center ?? XYZ.Zero;
         Func<double, XYZ> at = d => center + P(Math.Cos(d * Math.PI / 180), Math.Sin(d * Math.PI / 180)) * radius;

@@ -23,7 +23,7 @@ namespace Assist
                     listElement.Add(grid);
                 }
             }
-            foreach (Element elem in coll.OfClass(typeof(MultiSegmentGrid)).ToElements())
+            foreach (Element elem in new FilteredElementCollector(uiApp.ActiveUIDocument.Document).OfClass(typeof(MultiSegmentGrid)).ToElements())
             {
                 MultiSegmentGrid grid = elem as MultiSegmentGrid;
                 if (grid != null)
