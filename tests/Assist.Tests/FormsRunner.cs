@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Assist;
 using Xunit;
@@ -16,7 +17,7 @@ static class FormsRunner
     internal static int Run(Action act, params Action[] steps)
     {
         int boxes = 0, next = 0;
-        var timer = new Timer { Interval = 100 };
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
         timer.Tick += (sender, e) =>
         {
             var open = Application.OpenForms.Cast<Form>().Where(f => !(f is DlgSynergyType)).ToList();
@@ -24,7 +25,8 @@ static class FormsRunner
             boxes += open.Count;
             if (open.Count == 0 && next < steps.Length)
             {
-                steps[next++]();
+                // Posted, so that a message box that the step shows does not hold up this timer.
+                SynchronizationContext.Current.Post(step => ((Action)step)(), steps[next++]);
             }
         };
         timer.Start();

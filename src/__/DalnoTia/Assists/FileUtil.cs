@@ -28,7 +28,7 @@ namespace Assist
             string strTempFilePath = Path.GetTempPath();
 
             string strPrjName = Path.GetFileNameWithoutExtension(doc.Title);
-            FileInfo strProjConfigFile = new FileInfo(strTempFilePath + @"\" + strPrjName + ".config");
+            FileInfo strProjConfigFile = new FileInfo(Path.Combine(strTempFilePath, strPrjName + ".config"));
             if (!strProjConfigFile.Exists)
             {
                 CreateProjXmlFile(strProjConfigFile.FullName);
@@ -152,7 +152,7 @@ namespace Assist
                 {
                     XmlText xmlText = xmlDoc.CreateTextNode("");
                     rootNode.AppendChild(xmlText);
-                    childElement.SetAttribute(configStr, "");
+                    childElement.SetAttribute(XmlConvert.EncodeLocalName(configStr), "");
                     rootNode.AppendChild(childElement);
                 }
                 xmlDoc.AppendChild(rootNode);
@@ -168,7 +168,7 @@ namespace Assist
                     {
                         try
                         {
-                            node.Attributes[item.Key].Value = item.Value;
+                            node.Attributes[XmlConvert.EncodeLocalName(item.Key)].Value = item.Value;
                         }
                         catch { }
                     }
@@ -191,7 +191,7 @@ namespace Assist
                 {
                     if (node.Name == noodName)
                     {
-                        data = node.Attributes[attributeName].Value;
+                        data = node.Attributes[XmlConvert.EncodeLocalName(attributeName)].Value;
                         break;
                     }
                 }
