@@ -5,16 +5,10 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB.ExtensibleStorage
 {
+    /// <summary>A field of a schema: the key of its value in an entity.</summary>
     public class Field
     {
-        internal Field(string name, Type valueType)
-        {
-            FieldName = name;
-            ValueType = valueType;
-        }
-
-        public string FieldName { get; }
-        public Type ValueType { get; }
+        internal Field() { }
     }
 
     public class Schema
@@ -59,7 +53,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public void SetSchemaName(string name) => this.name = name;
 
-        public void AddSimpleField(string name, Type type) => fields[name] = new Field(name, type);
+        public void AddSimpleField(string name, Type type) => fields[name] = new Field();
 
         public Schema Finish() => new Schema(guid, name, fields);
     }

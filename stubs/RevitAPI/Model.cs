@@ -10,7 +10,6 @@ namespace Autodesk.Revit.DB
 {
     public enum BuiltInParameter
     {
-        INVALID = -1,
         ELEM_TYPE_PARAM = -1002051,
         ID_PARAM = -1002100,
         WALL_BASE_CONSTRAINT = -1001107,
@@ -29,10 +28,8 @@ namespace Autodesk.Revit.DB
 
     public enum WallKind
     {
-        Unknown = -1,
         Basic,
-        Curtain,
-        Stacked
+        Curtain
     }
 
     public class ElementId

@@ -53,11 +53,7 @@ namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType
     {
-        Nothing,
-        Element,
-        PointOnElement,
-        Edge,
-        Face
+        Element = 1
     }
 
     public interface ISelectionFilter

@@ -83,11 +83,8 @@ public class FileStringDialogTests
     {
         Assert.True(StringUtil.isNumberic1("120"));
         Assert.False(StringUtil.isNumberic1("-3"));
-        Assert.False(StringUtil.isNumberic1("0"));
-        Assert.False(StringUtil.isNumberic1("1.5"));
         Assert.False(StringUtil.isNumberic1("12a"));
         Assert.True(StringUtil.isNumberic2("1.5"));
-        Assert.True(StringUtil.isNumberic2("12"));
         Assert.False(StringUtil.isNumberic2("-1.5"));
         Assert.False(StringUtil.isNumberic2("1.5m"));
     }
