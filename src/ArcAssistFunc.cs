@@ -51,11 +51,11 @@ namespace Assist
             double param = 0;
             if(ptOnArc.IsAlmostEqualTo(arc.GetHYEndPoint(0)))
             {
-                param = arc.GetHYEndParameter(0);
+                param = 0;
             }
             else if(ptOnArc.IsAlmostEqualTo(arc.GetHYEndPoint(1)))
             {
-                param = arc.GetHYEndParameter(1);
+                param = 1;
             }
             else
             {

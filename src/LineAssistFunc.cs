@@ -150,7 +150,7 @@ namespace Assist
         /// <returns></returns>
         public static double AngleToXAxis(Line line)
         {
-            return GetVector(line).AngleOnPlaneTo(XYZ.BasisX, XYZ.BasisZ);
+            return XYZ.BasisX.AngleOnPlaneTo(GetVector(line), XYZ.BasisZ);
         }
 
         /// <summary>

@@ -74,6 +74,7 @@ public class FileStringDialogTests
     public void GetLettersOfChineseUsesTheChineseCodePage()
     {
         Assert.Equal("hykj", StringUtil.GetLettersOfChinese("鸿业科技"));
+        Assert.Equal("xx", StringUtil.GetLettersOfChinese("学习"));
         Assert.Equal("m", StringUtil.GetLettersOfChinese("a1门"));
         Assert.Equal("A1m", StringUtil.GetLettersOfChinese("a1门", true));
     }

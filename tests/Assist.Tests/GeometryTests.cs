@@ -83,9 +83,9 @@ public class GeometryTests
     [Fact]
     public void SortPointByDirectOrdersAlongTheDirection()
     {
-        var points = new List<XYZ> { P(0, 0), P(3, 3), P(1, 1), P(2, 2) };
+        var points = new List<XYZ> { P(0, 0), P(3, 3), P(1, 1), P(-2.5, -2.5), P(2, 2) };
         GeoUtil.SortPointByDirect(UiApp, points, P(1, 1));
-        AssertPoints(new[] { P(0, 0), P(1, 1), P(2, 2), P(3, 3) }, points);
+        AssertPoints(new[] { P(-2.5, -2.5), P(0, 0), P(1, 1), P(2, 2), P(3, 3) }, points);
     }
 
     [Fact]
@@ -125,7 +125,8 @@ public class GeometryTests
     {
         Line line = Line.CreateBound(P(1, 1), P(3, -1));
         AssertPoint(P(2, -2), LineAssistFunc.GetVector(line));
-        Assert.Equal(Math.PI / 4, LineAssistFunc.AngleToXAxis(line), 9);
+        Assert.Equal(7 * Math.PI / 4, LineAssistFunc.AngleToXAxis(line), 9);
+        Assert.Equal(Math.PI / 2, LineAssistFunc.AngleToXAxis(Line.CreateBound(P(1, 1), P(1, 3))), 9);
         AssertPoint(P(2, 0), LineAssistFunc.Midpoint(line));
     }
 
@@ -140,6 +141,7 @@ public class GeometryTests
             AssertPoint(P(Math.Cos(Math.PI / 8), side * Math.Sin(Math.PI / 8)), ArcAssistFunc.GetPointAtParam(arc, 0.25));
             Assert.Equal(0.5, ArcAssistFunc.GetParamAtPoint(arc, middle), 9);
             Assert.Equal(0, ArcAssistFunc.GetParamAtPoint(arc, P(1, 0)), 9);
+            Assert.Equal(1, ArcAssistFunc.GetParamAtPoint(arc, P(0, side)), 9);
             Assert.Equal(Math.PI / 4, ArcAssistFunc.GetParamAtPoint1(arc, middle), 9);
             Assert.Equal(Math.PI / 2, ArcAssistFunc.GetParamAtPoint1(arc, P(0, side)), 9);
         }

@@ -190,9 +190,13 @@ public class ModelTests
         Assert.Equal(3, link.Count);
         Assert.Contains(top.GeometryCurve, link);
 
-        var detail1 = new DetailCurve(doc, Line.CreateBound(P(0, 0), P(0, 3)));
-        var detail2 = new DetailCurve(doc, Line.CreateBound(P(0, 3), P(2, 5)));
-        Assert.Equal(2, GeoUtil.GetLinkCurve(Pick(detail1, detail2)).Count);
+        // Picked out of chain order: the last curve joins only a curve that the first pass adds late.
+        var chain = new[] { P(10, 0), P(14, 0), P(14, 4), P(10, 4), P(10, 8) };
+        var lines = chain.Skip(1).Select((end, i) => Line.CreateBound(chain[i], end)).ToList();
+        var model = lines.Select(line => (Element)new ModelCurve(doc, line)).ToArray();
+        FormsRunner.Run(() => Assert.Equal(4, GeoUtil.GetLinkCurve(Pick(model[0], model[3], model[2], model[1])).Count));
+        var detail = lines.Select(line => (Element)new DetailCurve(doc, line)).ToArray();
+        FormsRunner.Run(() => Assert.Equal(4, GeoUtil.GetLinkCurve(Pick(detail[0], detail[3], detail[2], detail[1])).Count));
     }
 
     [Fact]

@@ -67,7 +67,7 @@ namespace Assist
             _byteList.Add(new byte1("w", 52698, 52979));
 
 
-            _byteList.Add(new byte1("x", 52980, 53640));
+            _byteList.Add(new byte1("x", 52980, 53688));
 
 
             _byteList.Add(new byte1("y", 53689, 54480));

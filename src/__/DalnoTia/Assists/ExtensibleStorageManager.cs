@@ -25,7 +25,11 @@ namespace Assist
                     foreach (PropertyInfo property in typeObj.GetProperties())
                     {
                         Type t = property.PropertyType;
-                        schemaBuilder.AddSimpleField(property.Name, t);
+                        FieldBuilder fieldBuilder = schemaBuilder.AddSimpleField(property.Name, t);
+                        if (t.Name == "Double")
+                        {
+                            fieldBuilder.SetSpec(SpecTypeId.Custom);
+                        }
                     }
                     schema = schemaBuilder.Finish();
                     transaction.Commit();
@@ -67,7 +71,7 @@ namespace Assist
                         }
                         else if (t.Name == "Double")
                         {
-                            entity.Set<double>(field, (double)value);
+                            entity.Set<double>(field, (double)value, UnitTypeId.Custom);
                         }
                         else if (t.Name == "Boolean")
                         {
@@ -115,7 +119,7 @@ namespace Assist
                             }
                             else if (t.Name == "Double")
                             {
-                                double value = entity.Get<double>(field);
+                                double value = entity.Get<double>(field, UnitTypeId.Custom);
                                 property.SetValue(myProperty, value, null);
                             }
                             else if (t.Name == "Boolean")

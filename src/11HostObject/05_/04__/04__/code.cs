@@ -188,7 +188,7 @@ namespace Assist
                 sort.pt = arPts.ElementAt(index);
                 XYZ ptClose = CurveAssistFunc.GetClosestPointTo(uiApp, mLine, arPts.ElementAt(index), true);
 
-                sort.param = ptClose.DistanceTo(ptBegin);
+                sort.param = (ptClose - ptBegin).DotProduct(vtDir);
                 arSort.Add(sort);
             }
             PointComparer myComparer = new PointComparer();
@@ -284,6 +284,10 @@ namespace Assist
                     ModelCurve curveStart = doc.GetElement(arPickRefers.ElementAt(0).ElementId) as ModelCurve;
                     linkCurve.Add(curveStart.GeometryCurve);
 
+                    int nLinkCount = 0;
+                    while (nLinkCount < linkCurve.Count)//重复直到不再有曲线加入
+                    {
+                        nLinkCount = linkCurve.Count;
                     foreach (Reference refSelect in arPickRefers)
                {
                          if (doc.GetElement(refSelect) is ModelCurve)
@@ -331,6 +335,7 @@ namespace Assist
                 }
                 }
                 }
+                    }
 
                     }
                     else if (doc.GetElement(arPickRefers.ElementAt(0)) is DetailCurve)
@@ -338,6 +343,10 @@ namespace Assist
                         DetailCurve curveStart = doc.GetElement(arPickRefers.ElementAt(0)) as DetailCurve;
                     linkCurve.Add(curveStart.GeometryCurve);
 
+                    int nLinkCount = 0;
+                    while (nLinkCount < linkCurve.Count)//重复直到不再有曲线加入
+                    {
+                        nLinkCount = linkCurve.Count;
                     foreach (Reference refSelect in arPickRefers)
                 {
                         if (doc.GetElement(refSelect) is DetailCurve)
@@ -386,6 +395,7 @@ namespace Assist
 
                     }
                 }
+                    }
                 }
                 if (linkCurve.Count < arPickRefers.Count)//已连接曲线须不小于选择曲线
                 {
