@@ -6,24 +6,20 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
 {
+    /// <summary>An identifier of a spec or unit; the stand-in's identifiers are compared by reference.</summary>
     public class ForgeTypeId
     {
-        internal ForgeTypeId(string typeId)
-        {
-            TypeId = typeId;
-        }
-
-        public string TypeId { get; }
+        internal ForgeTypeId() { }
     }
 
     public static class SpecTypeId
     {
-        public static ForgeTypeId Custom { get; } = new ForgeTypeId("autodesk.spec:custom-1.0.0");
+        public static ForgeTypeId Custom { get; } = new ForgeTypeId();
     }
 
     public static class UnitTypeId
     {
-        public static ForgeTypeId Custom { get; } = new ForgeTypeId("autodesk.unit.unit:custom-1.0.0");
+        public static ForgeTypeId Custom { get; } = new ForgeTypeId();
     }
 }
 
