@@ -18,7 +18,6 @@ namespace Assist
         /// <returns></returns>
         public static XYZ GetArcMidPoint(Arc arc)
         {
-            XYZ s0Vec = arc.GetHYEndPoint(0) - arc.Center;
             double paramTotal = arc.GetHYEndParameter(1) - arc.GetHYEndParameter(0);
             Transform rotation = RevitVersionFuncs.CreateRotationAtPoint(arc.Normal, paramTotal / 2, arc.Center);
 
@@ -33,7 +32,6 @@ namespace Assist
         /// <returns></returns>
         public static XYZ GetPointAtParam(Arc arc, double param)
         {
-            XYZ s0Vec = arc.GetHYEndPoint(0) - arc.Center;
             double paramTotal = arc.GetHYEndParameter(1) - arc.GetHYEndParameter(0);
             Transform rotation = RevitVersionFuncs.CreateRotationAtPoint(arc.Normal, paramTotal * param, arc.Center);
 

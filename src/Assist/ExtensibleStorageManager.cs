@@ -47,7 +47,6 @@ namespace Assist
         public static void WriteToElement(Element elem, Guid schemaGuid,Object obj)
         {
             Document doc = elem.Document;
-            Schema schema1 = Schema.Lookup(schemaGuid);
             Transaction transaction = new Transaction(doc, "setData");
             Schema schema = CreateSchema(doc, schemaGuid, obj);
             if (schema != null && schema.SchemaName == obj.GetType().Name)
@@ -94,7 +93,6 @@ namespace Assist
         public static T ReadFromElement<T>(Element elem, Guid schemaGuid)
         {
             T myProperty = (T)Activator.CreateInstance(typeof(T));
-            Document curDoc = elem.Document;
             Schema schema = Schema.Lookup(schemaGuid);
             if (schema != null && schema.SchemaName == typeof(T).Name)
             {

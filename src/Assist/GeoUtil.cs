@@ -140,8 +140,7 @@ namespace Assist
                 double dMaxDis = 0.0;
                 XYZ beginPt = null;
                 XYZ endPt = null;
-                XYZ pterStart = null;
-                pterStart = arRemovePts.First() - (arRemovePts.Last() - arRemovePts.First()).Normalize() * 10000.0;
+                XYZ pterStart = arRemovePts.First() - (arRemovePts.Last() - arRemovePts.First()).Normalize() * 10000.0;
 
                 for (int index = 0; index < arRemovePts.Count; index++)
                 {

@@ -119,10 +119,7 @@ namespace Assist
                 }
             }
 
-            short _HightBit = (short)(_ByteStr[0]);
-            short _LowBit = (short)(_ByteStr[1]);
-
-            long val = (long)_HightBit * 256 + (long)_LowBit;
+            long val = _ByteStr[0] * 256 + _ByteStr[1];
 
 
             foreach (byte1 _NowByte in _byteList)

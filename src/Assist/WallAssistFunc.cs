@@ -53,8 +53,7 @@ namespace Assist
         }
         public static IList<FamilyInstance> GetWallAssoDoorWins(Document doc, Wall wall, BuiltInCategory category)
         {
-            Level level = null;
-            return GetWallAssoDoorWins(doc, wall, category, level);
+            return GetWallAssoDoorWins(doc, wall, category, null);
         }
         public static IList<FamilyInstance> GetWallAssoDoorWins(Document doc, Wall wall, BuiltInCategory category, Level level)
         {
@@ -184,7 +183,7 @@ namespace Assist
             XYZ boundPt = null;
             if (WallAssistFunc.GetWallCurveType(host) == WallCurveType.eLineWall)
             {
-                XYZ wallSPt = (XYZ)WallAssistFunc.GetStartPt(host);
+                XYZ wallSPt = WallAssistFunc.GetStartPt(host);
                 XYZ wallSPt1 = new XYZ(insPt.X, insPt.Y, wallSPt.Z);
                 XYZ v1 = (wallSPt1 - wallSPt).Normalize();
                 if (index == 0)
@@ -202,7 +201,7 @@ namespace Assist
                 double angle = AssistFunc.mmToFeet(DoorWinAssistFunc.GetDoorWinWidth(instance) / 2) / wallCurve.Radius;
                 angle = index == 0 ? angle : -angle;
                 Autodesk.Revit.DB.Transform t1 = RevitVersionFuncs.CreateRotationAtPoint(wallCurve.Normal, angle, wallCurve.Center);
-                XYZ wallSPt1 = new XYZ(insPt.X, insPt.Y, ((XYZ)WallAssistFunc.GetStartPt(host)).Z);
+                XYZ wallSPt1 = new XYZ(insPt.X, insPt.Y, WallAssistFunc.GetStartPt(host).Z);
                 boundPt = t1.OfPoint(wallSPt1);
             }
             return boundPt;
