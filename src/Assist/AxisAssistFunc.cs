@@ -238,10 +238,10 @@ namespace Assist
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static XYZ RotateTo(XYZ List, double angle, XYZ axis)
+        public static XYZ RotateTo(XYZ vector, double angle, XYZ axis)
         {
             Transform rt = RevitVersionFuncs.CreateRotationAtPoint(axis, angle, new XYZ(0, 0, 0));
-            return TransformPoint(List, rt);
+            return TransformPoint(vector, rt);
         }
     }
 }

@@ -20,13 +20,13 @@ namespace Assist
         {
             IList<XYZ> pts = new List<XYZ>();
             GeometryElement geomElement = thisElem.get_Geometry(new Options());
-            List<Solid> list = new List<Solid>();
+            List<Solid> thisSolids = new List<Solid>();
             foreach (GeometryObject obj in RevitVersionFuncs.GetGeometryObjectArray(geomElement))
             {
                 if (obj is Solid)
                 {
                     Solid item = obj as Solid;
-                    list.Add(item);
+                    thisSolids.Add(item);
                 }
                 else if (obj is GeometryInstance)//很多族会变成这种instance类型，需要特殊判断
                 {
@@ -35,20 +35,20 @@ namespace Assist
                         if (obj1 is Solid)
                         {
                             Solid item = obj1 as Solid;
-                            list.Add(item);
+                            thisSolids.Add(item);
                         }
                     }
                 }
             }
 
             GeometryElement geomElement1 = otherElem.get_Geometry(new Options());
-            List<Solid> list1 = new List<Solid>();
+            List<Solid> otherSolids = new List<Solid>();
             foreach (GeometryObject obj in RevitVersionFuncs.GetGeometryObjectArray(geomElement1))
             {
                 if (obj is Solid)
                 {
                     Solid item = obj as Solid;
-                    list1.Add(item);
+                    otherSolids.Add(item);
                 }
                 else if (obj is GeometryInstance)
                 {
@@ -57,12 +57,12 @@ namespace Assist
                         if (obj1 is Solid)
                         {
                             Solid item = obj1 as Solid;
-                            list1.Add(item);
+                            otherSolids.Add(item);
                         }
                     }
                 }
             }
-            foreach (Solid s in list)
+            foreach (Solid s in thisSolids)
             {
                 if (s == null)
                 {
@@ -70,7 +70,7 @@ namespace Assist
                 }
 
                 EdgeArray edgeArray = s.Edges;
-                foreach (Solid s1 in list1)
+                foreach (Solid s1 in otherSolids)
                 {
                     if (s1 == null)
                     {
@@ -80,15 +80,15 @@ namespace Assist
 
                     foreach (object obj in edgeArray)
                     {
-                        Autodesk.Revit.DB.Curve spline = (obj as Autodesk.Revit.DB.Edge).AsCurve();
+                        Autodesk.Revit.DB.Curve edgeCurve = (obj as Autodesk.Revit.DB.Edge).AsCurve();
 
 
                         foreach (object obj1 in edgeArray1)
                         {
-                            Autodesk.Revit.DB.Curve otherSpline = (obj1 as Autodesk.Revit.DB.Edge).AsCurve();
+                            Autodesk.Revit.DB.Curve otherEdgeCurve = (obj1 as Autodesk.Revit.DB.Edge).AsCurve();
 
                             IntersectionResultArray intersectResults = new IntersectionResultArray();
-                            spline.Intersect(otherSpline, out intersectResults);
+                            edgeCurve.Intersect(otherEdgeCurve, out intersectResults);
 
                             if (intersectResults != null)
                             {

@@ -28,23 +28,23 @@ namespace Assist
             string strTempFilePath = Path.GetTempPath();
 
             string strPrjName = Path.GetFileNameWithoutExtension(doc.Title);
-            FileInfo strProjConfigFile = new FileInfo(Path.Combine(strTempFilePath, strPrjName + ".config"));
-            if (!strProjConfigFile.Exists)
+            FileInfo projConfigFile = new FileInfo(Path.Combine(strTempFilePath, strPrjName + ".config"));
+            if (!projConfigFile.Exists)
             {
-                CreateProjXmlFile(strProjConfigFile.FullName);
+                CreateProjXmlFile(projConfigFile.FullName);
             }
-            return strProjConfigFile;
+            return projConfigFile;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static FileInfo GetTempDataFile()
         {
-            FileInfo strTempDataFile = new FileInfo(Path.GetTempPath() + "tempdata.config");
-            if (!strTempDataFile.Exists)
+            FileInfo tempDataFile = new FileInfo(Path.GetTempPath() + "tempdata.config");
+            if (!tempDataFile.Exists)
             {
-                CreateTempXmlFile(strTempDataFile.FullName);
+                CreateTempXmlFile(tempDataFile.FullName);
             }
-            return strTempDataFile;
+            return tempDataFile;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -78,16 +78,16 @@ namespace Assist
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.Load(FileName);
                 XmlNode rootNode = xmlDoc.SelectSingleNode("ROOT");
-                bool IsExitNode = false;
+                bool IsExistNode = false;
                 for (int i = 0; i < rootNode.ChildNodes.Count; i++)
                 {
                     if (rootNode.ChildNodes[i].Name == NodeName)
                     {
-                        IsExitNode = true;
+                        IsExistNode = true;
                         break;
                     }
                 }
-                if (!IsExitNode)
+                if (!IsExistNode)
                 {
                     XmlElement childElement = xmlDoc.CreateElement(NodeName);
                     foreach (String configStr in ConfigStrs)
@@ -129,23 +129,23 @@ namespace Assist
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void WriteGlobleConfig(string fileName, Dictionary<string, string> configDict)
         {
-            FileInfo File = new FileInfo(fileName);
-            File.Attributes = FileAttributes.Normal;
+            FileInfo fileInfo = new FileInfo(fileName);
+            fileInfo.Attributes = FileAttributes.Normal;
 
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(fileName);
             XmlNode rootNode = xmlDoc.SelectSingleNode("ROOT");
             List<string> globleStrs = ConfigData.GlobleData;
-            bool isExitNode = false;
+            bool isExistNode = false;
             for (int i = 0; i < rootNode.ChildNodes.Count; i++)
             {
                 if (rootNode.ChildNodes[i].Name == "Data")
                 {
-                    isExitNode = true;
+                    isExistNode = true;
                     break;
                 }
             }
-            if (!isExitNode)
+            if (!isExistNode)
             {
                 XmlElement childElement = xmlDoc.CreateElement("Data");
                 foreach (string configStr in globleStrs)
@@ -175,7 +175,7 @@ namespace Assist
                 }
             }
             xmlDoc.Save(fileName);
-            File.Attributes = FileAttributes.Hidden;
+            fileInfo.Attributes = FileAttributes.Hidden;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

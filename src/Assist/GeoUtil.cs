@@ -136,19 +136,19 @@ namespace Assist
                     }
                 }
 
-                double dBigDir = 100000.0;
+                double dMinDis = 100000.0;
                 double dMaxDis = 0.0;
                 XYZ beginPt = null;
                 XYZ endPt = null;
-                XYZ pterStart = arRemovePts.First() - (arRemovePts.Last() - arRemovePts.First()).Normalize() * 10000.0;
+                XYZ ptFarStart = arRemovePts.First() - (arRemovePts.Last() - arRemovePts.First()).Normalize() * 10000.0;
 
                 for (int index = 0; index < arRemovePts.Count; index++)
                 {
                     XYZ pt = arRemovePts.ElementAt(index);
-                    double dis = pt.DistanceTo(pterStart);
-                    if (dis < dBigDir)
+                    double dis = pt.DistanceTo(ptFarStart);
+                    if (dis < dMinDis)
                     {
-                        dBigDir = dis;
+                        dMinDis = dis;
                         beginPt = arRemovePts.ElementAt(index);
                     }
 
@@ -261,13 +261,13 @@ namespace Assist
 
 
             //1.选择模数线
-            ModelOrDetailCurveFilter curveFictionFilter = new ModelOrDetailCurveFilter();
+            ModelOrDetailCurveFilter curveFilter = new ModelOrDetailCurveFilter();
             List<Reference> arPickRefers = new List<Reference>();
             try
             {
                 arPickRefers = uiApp.ActiveUIDocument.Selection.PickObjects(
                     Autodesk.Revit.UI.Selection.ObjectType.Element,
-                    curveFictionFilter,
+                    curveFilter,
                     "选择一个墙面，按“Esc”按钮退出").ToList();
               }
             catch
@@ -416,8 +416,8 @@ namespace Assist
 
     public class IntersectionPoint : HYRevitCode.XYZUtility.IntersectionPoint
     {
-        public IntersectionPoint(XYZ pt, double ten)
-            : base(pt, ten)
+        public IntersectionPoint(XYZ pt, double param)
+            : base(pt, param)
         { }
     }
 }

@@ -7,73 +7,73 @@ namespace Assist
 {
    public  class StringUtil
     {
-        private static List<byte1> _byteList;
+        private static List<LetterRange> _rangeList;
 
         static StringUtil()
         {
-            _byteList = new List<byte1>();
+            _rangeList = new List<LetterRange>();
 
-            _byteList.Add(new byte1("a", 45217, 45252));
+            _rangeList.Add(new LetterRange("a", 45217, 45252));
 
-            _byteList.Add(new byte1("b", 45253, 45760));
+            _rangeList.Add(new LetterRange("b", 45253, 45760));
 
-            _byteList.Add(new byte1("c", 45761, 46317));
+            _rangeList.Add(new LetterRange("c", 45761, 46317));
 
-            _byteList.Add(new byte1("d", 46318, 46825));
+            _rangeList.Add(new LetterRange("d", 46318, 46825));
 
-            _byteList.Add(new byte1("e", 46826, 47009));
+            _rangeList.Add(new LetterRange("e", 46826, 47009));
 
-            _byteList.Add(new byte1("f", 47010, 47296));
+            _rangeList.Add(new LetterRange("f", 47010, 47296));
 
-            _byteList.Add(new byte1("g", 47297, 47613));
-
-
-            _byteList.Add(new byte1("h", 47614, 48118));
+            _rangeList.Add(new LetterRange("g", 47297, 47613));
 
 
-
-            _byteList.Add(new byte1("j", 48119, 49061));
-
-
-            _byteList.Add(new byte1("k", 49062, 49323));
-
-            _byteList.Add(new byte1("l", 49324, 49895));
+            _rangeList.Add(new LetterRange("h", 47614, 48118));
 
 
 
-            _byteList.Add(new byte1("m", 49896, 50370));
+            _rangeList.Add(new LetterRange("j", 48119, 49061));
 
 
-            _byteList.Add(new byte1("n", 50371, 50613));
+            _rangeList.Add(new LetterRange("k", 49062, 49323));
 
-
-            _byteList.Add(new byte1("o", 50614, 50621));
-
-            _byteList.Add(new byte1("p", 50622, 50905));
-
-
-            _byteList.Add(new byte1("q", 50906, 51386));
+            _rangeList.Add(new LetterRange("l", 49324, 49895));
 
 
 
-            _byteList.Add(new byte1("r", 51387, 51445));
+            _rangeList.Add(new LetterRange("m", 49896, 50370));
 
 
-            _byteList.Add(new byte1("s", 51446, 52217));
-
-            _byteList.Add(new byte1("t", 52218, 52697));
+            _rangeList.Add(new LetterRange("n", 50371, 50613));
 
 
-            _byteList.Add(new byte1("w", 52698, 52979));
+            _rangeList.Add(new LetterRange("o", 50614, 50621));
+
+            _rangeList.Add(new LetterRange("p", 50622, 50905));
 
 
-            _byteList.Add(new byte1("x", 52980, 53688));
+            _rangeList.Add(new LetterRange("q", 50906, 51386));
 
 
-            _byteList.Add(new byte1("y", 53689, 54480));
+
+            _rangeList.Add(new LetterRange("r", 51387, 51445));
 
 
-            _byteList.Add(new byte1("z", 54481, 55289));
+            _rangeList.Add(new LetterRange("s", 51446, 52217));
+
+            _rangeList.Add(new LetterRange("t", 52218, 52697));
+
+
+            _rangeList.Add(new LetterRange("w", 52698, 52979));
+
+
+            _rangeList.Add(new LetterRange("x", 52980, 53688));
+
+
+            _rangeList.Add(new LetterRange("y", 53689, 54480));
+
+
+            _rangeList.Add(new LetterRange("z", 54481, 55289));
 
         }
 
@@ -122,11 +122,11 @@ namespace Assist
             long val = _ByteStr[0] * 256 + _ByteStr[1];
 
 
-            foreach (byte1 _NowByte in _byteList)
+            foreach (LetterRange _NowRange in _rangeList)
             {
-                if (val >= _NowByte.Min && val <= _NowByte.Max)
+                if (val >= _NowRange.Min && val <= _NowRange.Max)
                 {
-                    return _NowByte.LetterChar;
+                    return _NowRange.LetterChar;
                 }
 
             }
@@ -148,7 +148,7 @@ namespace Assist
        
         #endregion
 
-        private class byte1
+        private class LetterRange
         {
             private string _letterChar;
             private long _min;
@@ -169,7 +169,7 @@ namespace Assist
                 get { return _max; }
             }
 
-            public byte1(string letterChar, long min, long max)
+            public LetterRange(string letterChar, long min, long max)
             {
                 _letterChar = letterChar;
                 _min = min;
